@@ -134,7 +134,7 @@ namespace TalnoLor
             memStream = new MemoryStream();
             image.Save(memStream, ImageFormat.Png);
 
-            bytes = memStream.GetBuffer();
+            bytes = memStream.ToArray();
             imgInk.ExtendedProperties.Add(guidImage, bytes);
         }
 

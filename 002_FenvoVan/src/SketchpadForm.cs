@@ -216,9 +216,8 @@ namespace FenvoVan
 			memStream = new MemoryStream();
 			//Save image as a stream of bytes
 			image.Save(memStream, ImageFormat.Png);
-			// GetBuffer returns the whole internal buffer, which can be longer than the PNG data
-			// written; Position or Length marks where the image actually ends.
-			bytes = memStream.GetBuffer();
+			// ToArray returns only the PNG data written, not the stream's whole buffer.
+			bytes = memStream.ToArray();
 			// Add stores the PNG bytes under guidImage so they travel inside the saved ink and
 			// GetInkImage can find them again by the same Guid.
 			imgInk.ExtendedProperties.Add( 
