@@ -157,8 +157,11 @@ namespace FenvoVan
 			{
 				try
 				{
-					// Image.FromFile keeps the file locked until the image is disposed.
+					// Image.FromFile keeps the file locked until the image is disposed, so the image it
+					// replaces is disposed once the new one is in place.
+					Image previousImage = inkPicture1.Image;
 					inkPicture1.Image = System.Drawing.Image.FromFile(openFileDialog1.FileName);
+					previousImage?.Dispose();
 				}
 				catch( Exception )
 				{
