@@ -83,8 +83,8 @@ namespace FenvoVan
 			// 
 			this.inkPicture1.BackColor = System.Drawing.Color.White;
 			this.inkPicture1.Location = new System.Drawing.Point(12, 12);
-			this.inkPicture1.MarginX = -2147483648;
-			this.inkPicture1.MarginY = -2147483648;
+			this.inkPicture1.MarginX = int.MinValue;
+			this.inkPicture1.MarginY = int.MinValue;
 			this.inkPicture1.Name = "inkPicture1";
 			this.inkPicture1.Size = new System.Drawing.Size(446, 262);
 			this.inkPicture1.TabIndex = 5;
