@@ -239,8 +239,7 @@ namespace FenvoVan
 				// The MemoryStream stays open because Image.FromStream needs its stream for as
 				// long as the returned image is in use.
 				bytes = (byte[])imgInk.ExtendedProperties[guidImage].Data;
-				MemoryStream rdmStream = new MemoryStream(bytes);
-				retImage = System.Drawing.Image.FromStream(rdmStream);
+				retImage = System.Drawing.Image.FromStream(new MemoryStream(bytes));
 			}
 			// When the Guid is absent, this returns whatever retImage already holds, which is null
 			// until an image has once been read.

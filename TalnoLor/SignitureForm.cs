@@ -145,8 +145,7 @@ namespace TalnoLor
             {
                 //Get the image data and load it as Image
                 bytes = (byte[])imgInk.ExtendedProperties[guidImage].Data;
-                MemoryStream memStream = new MemoryStream(bytes);
-                retImage = Image.FromStream(memStream);
+                retImage = Image.FromStream(new MemoryStream(bytes));
             }
             // Without a stored image this returns the last loaded one, or null.
             return retImage;
